@@ -445,7 +445,7 @@ namespace IXTADOR.Player
 				GameController.SharedController().groundLayer,
 				GameController.SharedController().enemyLayer,
 				GameController.SharedController().GetSfxVolume(),
-				isLocalPlayer: true,
+				isControllable: true,
 				showWeapon: showWeapon);
 
 			soundPlayer = GetComponent<PlayerSoundPlayer>();

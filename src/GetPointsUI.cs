@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GetPointsUI : MonoBehaviour
+{
+    public Text pointsText;
+
+    public void Init()
+    {
+        pointsText.text = MyDataController.GetPoints().ToString();
+    }
+}

@@ -1,0 +1,7 @@
+public enum MagicType
+{
+	kFireBall,
+	kIceBall,
+	kElectricity,
+	kInvincibility
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The main menu; GameController only holds the reference.
+/// </summary>
+public class MainUI : MonoBehaviour
+{
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Bonfire : MonoBehaviour
+{
+    public GameObject fireObj;
+
+    public void LightUp()
+    {
+        fireObj.SetActive(true);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Collectable : MonoBehaviour
+{
+    public void PickUp()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EatingItem : MonoBehaviour
+{
+    public void Eaten()
+    {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine animation: Animator parameters and triggers playing clips that send their animation events.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length;
+        public List<AnimationEvent> events = new List<AnimationEvent>();
+
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    public class Animator : Behaviour
+    {
+        /// <summary>Host: the imported clips; a trigger with a clip's name plays that clip.</summary>
+        public List<AnimationClip> clips = new List<AnimationClip>();
+        public float speed = 1f;
+        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        private AnimationClip playing;
+        private float clipTime;
+        private bool firstStep;
+        private string previousClip = "";
+
+        /// <summary>Host: the clip now playing, or the last trigger set.</summary>
+        public string CurrentClip { get; private set; } = "";
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
+        public void SetInteger(string name, int value) { ints[name] = value; }
+        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
+
+        public void SetTrigger(string name)
+        {
+            previousClip = CurrentClip;
+            CurrentClip = name;
+            playing = clips.FirstOrDefault(c => c != null && c.name == name);
+            clipTime = 0f;
+            firstStep = true;
+        }
+
+        /// <summary>Takes back a trigger set this frame, before its clip advanced.</summary>
+        public void ResetTrigger(string name)
+        {
+            if (CurrentClip == name && firstStep)
+            {
+                CurrentClip = previousClip;
+                playing = null;
+            }
+        }
+
+        internal void Step()
+        {
+            if (playing == null) { return; }
+            var clip = playing;
+            float previous = clipTime;
+            bool first = firstStep;
+            firstStep = false;
+            clipTime += Time.deltaTime * speed;
+            foreach (var e in clip.events.ToArray())
+            {
+                if ((e.time > previous || (first && e.time == previous)) && e.time <= clipTime && playing == clip)
+                {
+                    gameObject.SendMessage(e.functionName);
+                }
+            }
+            if (playing == clip && clipTime >= clip.length) { playing = null; }
+        }
+    }
+}

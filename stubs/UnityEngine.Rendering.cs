@@ -1,0 +1,154 @@
+// Stand-in for the Unity engine rendering and app settings: materials, textures, renderers, lights, cameras, canvas, quality, screen, application.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+        public static Color white { get { return new Color(1f, 1f, 1f); } }
+        public static Color black { get { return new Color(0f, 0f, 0f); } }
+        public static Color red { get { return new Color(1f, 0f, 0f); } }
+        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+    }
+
+    public class Texture : Object
+    {
+        public int width;
+        public int height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+    }
+
+    public class Material : Object
+    {
+        public Texture mainTexture;
+        public Vector2 mainTextureOffset;
+        public Color color = Color.white;
+
+        public Material(string name) { this.name = name; }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            mainTexture = source.mainTexture;
+            mainTextureOffset = source.mainTextureOffset;
+            color = source.color;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        private Material[] mats = new Material[0];
+
+        public Material material
+        {
+            get { return mats.Length > 0 ? mats[0] : null; }
+            set { if (mats.Length > 0) { mats[0] = value; } else { mats = new[] { value }; } }
+        }
+
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+
+        /// <summary>A copy of the array, as in Unity: assign it back to change the renderer.</summary>
+        public Material[] materials { get { return mats.ToArray(); } set { mats = value.ToArray(); } }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+    }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time = 5f;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+
+        public void Stop() { isPlaying = false; }
+    }
+
+    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+
+    public class Light : Behaviour
+    {
+        public LightShadows shadows;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+
+        /// <summary>The first enabled camera on an active scene object tagged MainCamera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                return Host.Objects.Where(g => g.activeInHierarchy && g.CompareTag("MainCamera"))
+                    .SelectMany(g => g.GetComponents<Camera>()).FirstOrDefault(c => c.enabled);
+            }
+        }
+    }
+
+    public class Canvas : Behaviour
+    {
+    }
+
+    public static class QualitySettings
+    {
+        public static int masterTextureLimit;
+        public static float shadowDistance = 50f;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static int width = 1334;
+        public static int height = 750;
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16
+    }
+
+    public static class Application
+    {
+        /// <summary>Set by the host (LinuxPlayer after Host.Reset).</summary>
+        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+    }
+}
