@@ -219,11 +219,11 @@ public class ExampleScene
         Pickup<Collectable>("Feather", world, 0f, 28f, "Collectable");
         var bonfire = Pickup<Bonfire>("Bonfire", world, 0f, 32f, "Bonfire");
         bonfire.fireObj = Effect(bonfire.transform, "Fire");
-        var log = Obj("Log", world, 0f, 0.5f, 38f, "Log");
+        var log = Obj("Log", world, 1.4f, 0.5f, 38f, "Log");
         Box(log, 2f, 1f, 1f, false);
         log.AddComponent<Rigidbody>().mass = 20f;
         log.AddComponent<Log>().rollForce = new Vector3(0f, 0f, 40f);
-        var mateObj = Obj("Mate", world, 0f, 0.5f, 44f, "Mate");
+        var mateObj = Obj("Mate", world, 0.8f, 0.5f, 44f, "Mate");
         Box(mateObj, 1f, 1f, 1f, false);
         var mate = mateObj.AddComponent<Mate>();
         mate.speed = 4f;
@@ -279,6 +279,7 @@ public class ExampleScene
         actions.rideSoundInterval = 3f;
 
         var tamedModel = CharacterModel("Bear", false);
+        Obj("Rider", tamedModel.transform).AddComponent<Rider>();
         tamedModel.GetComponent<PlayerModelDetails>().animalRideClip = Clip("BearRide", 1f);
 
         // The popup, loaded as a resource.
@@ -363,7 +364,7 @@ public class ExampleScene
         game.groundLayer = 1 << groundLayer;
         game.enemyLayer = 1 << enemyLayer;
         game.playerSpawnPoints = new[] { Obj("Spawn", world).transform };
-        game.portPoints = new[] { Obj("PortLake", world, -20f, 0f, 0f).transform, Obj("PortShelter", world, 20f, 0f, -15f).transform };
+        game.portPoints = new[] { Obj("PortLake", world, -30f, 0f, 0f).transform, Obj("PortShelter", world, 20f, 0f, -15f).transform };
         game.characters = new[] { CharacterModel("Wolf", false), CharacterModel("Eagle", true) };
         game.tamedCharacters = new[] { tamedModel };
         game.tamedAnimalPrefabs = new[] { tamedPrefab.GetComponent<TamedAnimal>() };
@@ -443,6 +444,9 @@ public class ExampleScene
         var lines = new List<string>();
         var visible = buttons.Where(b => b.Value && b.Value.gameObject.activeInHierarchy).Select(b => b.Key);
         lines.Add(string.Format(CultureInfo.InvariantCulture, "t={0:0.00} buttons: {1}", Time.time, string.Join(" ", visible)));
+        lines.Add(string.Format("device: {0} | textures 1/{1} shadows {2} {3} | facebook activations {4} | game center asked {5} | products {6}",
+            Application.platform, 1 << QualitySettings.masterTextureLimit, QualitySettings.shadowDistance, game.shadowLight.shadows,
+            Facebook.Unity.FB.ActivationCount, KTGameCenter.SharedCenter().AuthenticateCount, string.Join(",", KTInApp.SharedController().ProductTitles ?? new string[0])));
         var player = Player;
         if (player)
         {

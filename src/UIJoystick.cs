@@ -14,6 +14,20 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
     public float radius = 100f;
 
+    private bool isPressed;
+    private Vector2 axis;
+
+    /// <summary>
+    /// While the stick is held it reports its axis every frame, even when the pointer stands still.
+    /// </summary>
+    private void Update()
+    {
+        if (isPressed && OnJoystickMove != null)
+        {
+            OnJoystickMove(axis);
+        }
+    }
+
     private Vector2 GetAxis(PointerEventData eventData)
     {
         Vector2 centre = new Vector2(transform.position.x, transform.position.y);
@@ -22,6 +36,8 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
     public void OnPointerDown(PointerEventData eventData)
     {
+        isPressed = true;
+        axis = GetAxis(eventData);
         if (OnJoystickStart != null)
         {
             OnJoystickStart(GetAxis(eventData));
@@ -30,6 +46,7 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
     public void OnDrag(PointerEventData eventData)
     {
+        axis = GetAxis(eventData);
         if (OnJoystickMove != null)
         {
             OnJoystickMove(GetAxis(eventData));
@@ -38,6 +55,7 @@ public class UIJoystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IPoi
 
     public void OnPointerUp(PointerEventData eventData)
     {
+        isPressed = false;
         if (OnJoystickEnd != null)
         {
             OnJoystickEnd(GetAxis(eventData));
