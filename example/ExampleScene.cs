@@ -457,7 +457,7 @@ public class ExampleScene
                 "player {0} at {1} anim={2} speed={3:0.#} health={4} dead={5} sounds: {6}",
                 player.GetComponentInChildren<PlayerModelDetails>().name.Replace("(Clone)", ""), player.transform.position,
                 animator ? animator.CurrentClip : "-", actions ? actions.AnimSpeedY : 0f, game.gameUI.healthText.text,
-                player.IsDead(), string.Join(" ", sounds)));
+                actions && actions.IsDead(), string.Join(" ", sounds)));
         }
         var enemies = UnityEngine.Object.FindObjectsOfType<EnemyController>().Select(e => e.name + "(" + e.health + (e.CompareTag("EatEnemy") ? ",eatable" : "") + ")");
         var items = new Type[] { typeof(EatingItem), typeof(Weapon), typeof(CollectableMagicItem), typeof(Collectable), typeof(Mate), typeof(TamedAnimal) }

@@ -39,10 +39,17 @@ public class GameUI : MonoBehaviour
         drinkButton.gameObject.SetActive(show);
     }
 
+    /// <summary>
+    /// When the health shown reaches zero the player dies.
+    /// </summary>
     private void UpdateHealth(int damage)
     {
         health = Mathf.Max(health - damage, 0f);
         ShowHealth();
+        if (health == 0f)
+        {
+            player.Die();
+        }
     }
 
     /// <summary>

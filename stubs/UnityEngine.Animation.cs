@@ -25,11 +25,9 @@ namespace UnityEngine
         public float speed = 1f;
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         private AnimationClip playing;
         private float clipTime;
         private bool firstStep;
-        private string previousClip = "";
 
         /// <summary>Host: the clip now playing, or the last trigger set.</summary>
         public string CurrentClip { get; private set; } = "";
@@ -37,27 +35,13 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
 
         public void SetTrigger(string name)
         {
-            previousClip = CurrentClip;
             CurrentClip = name;
             playing = clips.FirstOrDefault(c => c != null && c.name == name);
             clipTime = 0f;
             firstStep = true;
-        }
-
-        /// <summary>Takes back a trigger set this frame, before its clip advanced.</summary>
-        public void ResetTrigger(string name)
-        {
-            if (CurrentClip == name && firstStep)
-            {
-                CurrentClip = previousClip;
-                playing = null;
-            }
         }
 
         internal void Step()

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine audio: clips and sources that keep their playing state; nothing is heard.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
 
     public class AudioClip : Object
     {
@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
         public bool mute;
         public bool playOnAwake = true;
@@ -45,8 +44,6 @@ namespace UnityEngine
             playing = false;
             oneShotEnd = -1f;
         }
-
-        public void Pause() { playing = false; }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return id; }
-
         private static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -65,8 +63,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
@@ -173,21 +169,10 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
-                {
-                    if (t != null && GetComponent(t) == null) { AddComponent(t); }
-                }
+                if (GetComponent(req.m_Type0) == null) { AddComponent(req.m_Type0); }
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            var rect = c as Transform;
-            if (rect != null)
-            {
-                rect.Replace(transform);
-                components[0] = rect;
-                transform = rect;
-                return rect;
-            }
             components.Add(c);
             Host.RefreshTree(this);
             return c;
@@ -212,7 +197,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -258,7 +242,7 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) { return Host.invokes.Any(i => i.target == (object)this && i.method == methodName); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
@@ -267,14 +251,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
-
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Vector3 position
         {
@@ -296,7 +272,6 @@ namespace UnityEngine
 
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
@@ -322,25 +297,11 @@ namespace UnityEngine
             p.children.Add(this);
         }
 
-        /// <summary>AddComponent of a RectTransform takes the place of the plain Transform, as in Unity.</summary>
-        internal void Replace(Transform old)
-        {
-            localPosition = old.localPosition;
-            localRotation = old.localRotation;
-            localScale = old.localScale;
-            parentTransform = old.parentTransform;
-            if (parentTransform != null) { parentTransform.children[parentTransform.children.IndexOf(old)] = this; }
-            foreach (var child in old.children) { child.parentTransform = this; children.Add(child); }
-            old.destroyed = true;
-        }
-
         private static float SafeDiv(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public Transform Find(string childName) { return children.FirstOrDefault(c => c.name == childName); }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) { localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
@@ -364,14 +325,6 @@ namespace UnityEngine
             Vector3 dir = worldPosition - position;
             if (dir.sqrMagnitude > 0f) { rotation = Quaternion.LookRotation(dir); }
         }
-
-        public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-    }
-
-    public class RectTransform : Transform
-    {
-        public Vector2 anchoredPosition;
-        public Vector2 sizeDelta;
     }
 
     public static class Time
@@ -388,10 +341,6 @@ namespace UnityEngine
 
         /// <summary>Host API: names an asset that Load returns for that path.</summary>
         public static void Register(string path, Object asset) { assets[path] = asset; }
-
-        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
-
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         /// <summary>A path nothing was registered under gets a blank asset: a prefab GameObject holding the asked component.</summary>
         public static Object Load(string path, Type systemTypeInstance)
@@ -430,12 +379,6 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static void SetInt(string key, int value) { values[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
 
         public static void Save()

@@ -5,19 +5,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
         FreezeRotation = 112,
         FreezeAll = 126
     }
@@ -37,18 +32,12 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 
         public bool Contains(Vector3 point)
         {
             return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
-        }
-
-        public bool Intersects(Bounds other)
-        {
-            return min.x <= other.max.x && max.x >= other.min.x && min.y <= other.max.y && max.y >= other.min.y && min.z <= other.max.z && max.z >= other.min.z;
         }
 
         public Vector3 ClosestPoint(Vector3 point)
@@ -64,14 +53,11 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
 
-        public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-
-        public Vector3 GetPoint(float distance) { return origin + dir * distance; }
+        public Vector3 direction { get { return dir; } }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point;
         public Vector3 normal;
         public float distance;
         public Collider collider;
@@ -83,7 +69,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public Vector3 relativeVelocity;
 
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
@@ -93,7 +78,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public bool useGravity = true;
@@ -101,20 +85,14 @@ namespace UnityEngine
         public RigidbodyConstraints constraints;
         internal Vector3 pendingVelocityChange;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)
             {
                 case ForceMode.Force: pendingVelocityChange += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: pendingVelocityChange += force * Time.fixedDeltaTime; break;
                 case ForceMode.Impulse: pendingVelocityChange += force / mass; break;
-                default: pendingVelocityChange += force; break;
             }
         }
-
-        public void MovePosition(Vector3 position) { transform.position = position; }
     }
 
     public class Collider : Component
@@ -197,11 +175,6 @@ namespace UnityEngine
                 && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -1)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-
         /// <summary>Nearest solid (non-trigger) collider bounds the ray enters; a collider holding the origin is skipped.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = -1)
         {
@@ -232,7 +205,7 @@ namespace UnityEngine
                 if (miss || axis < 0 || enter > maxDistance || (found && enter >= hitInfo.distance)) { continue; }
                 Vector3 normal = Vector3.zero;
                 normal[axis] = ray.direction[axis] > 0f ? -1f : 1f;
-                hitInfo = new RaycastHit { point = ray.GetPoint(enter), normal = normal, distance = enter, collider = c };
+                hitInfo = new RaycastHit { normal = normal, distance = enter, collider = c };
                 found = true;
             }
             return found;
@@ -327,9 +300,7 @@ namespace UnityEngine
             object message = other;
             if (!trigger)
             {
-                Vector3 vr = receiver.attachedRigidbody != null ? receiver.attachedRigidbody.velocity : Vector3.zero;
-                Vector3 vo = other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero;
-                message = new Collision { collider = other, relativeVelocity = vr - vo };
+                message = new Collision { collider = other };
             }
             string method = (trigger ? "OnTrigger" : "OnCollision") + phase;
             receiver.gameObject.SendMessage(method, message);

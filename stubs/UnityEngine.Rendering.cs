@@ -3,21 +3,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public struct Color
-    {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
-
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-        public static Color white { get { return new Color(1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-    }
-
     public class Texture : Object
     {
         public int width;
@@ -29,30 +14,16 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
-    public class Sprite : Object
-    {
-    }
-
     public class Material : Object
     {
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
-        public Color color = Color.white;
 
         public Material(string name) { this.name = name; }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            mainTexture = source.mainTexture;
-            mainTextureOffset = source.mainTextureOffset;
-            color = source.color;
-        }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         private Material[] mats = new Material[0];
 
         public Material material
@@ -61,14 +32,8 @@ namespace UnityEngine
             set { if (mats.Length > 0) { mats[0] = value; } else { mats = new[] { value }; } }
         }
 
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-
         /// <summary>A copy of the array, as in Unity: assign it back to change the renderer.</summary>
         public Material[] materials { get { return mats.ToArray(); } set { mats = value.ToArray(); } }
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public class SkinnedMeshRenderer : Renderer
@@ -80,16 +45,7 @@ namespace UnityEngine
         public float time = 5f;
     }
 
-    public class ParticleSystem : Component
-    {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-
-        public void Stop() { isPlaying = false; }
-    }
-
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum LightShadows { None = 0, Soft = 2 }
 
     public class Light : Behaviour
     {
@@ -98,8 +54,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-
         /// <summary>The first enabled camera on an active scene object tagged MainCamera.</summary>
         public static Camera main
         {
@@ -130,8 +84,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static int width = 1334;
-        public static int height = 750;
     }
 
     public enum RuntimePlatform

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
         private List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke()
         {
@@ -40,8 +38,6 @@ namespace UnityEngine.Events
         private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {
@@ -59,20 +55,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour
-    {
-        public Color color = Color.white;
-    }
-
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         public string text = "";
-    }
-
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Selectable : MonoBehaviour
@@ -121,27 +106,6 @@ namespace UnityEngine.UI
             }
         }
     }
-
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        private bool on = true;
-
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (value == on) { return; }
-                on = value;
-                onValueChanged.Invoke(value);
-            }
-        }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -149,36 +113,20 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position;
-        public Vector2 pressPosition;
-        public Vector2 delta;
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IDragHandler : IEventSystemHandler
+    public interface IDragHandler
     {
         void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
-    {
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
     }
 }
