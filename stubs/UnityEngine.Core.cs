@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -372,21 +371,20 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
         /// <summary>Host API: the file Save writes and Load reads; null keeps the values in memory only.</summary>
         public static string FilePath;
 
-        public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { string v; return values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static void DeleteAll() { values.Clear(); }
 
+        /// <summary>Writes one key and value a line, both escaped.</summary>
         public static void Save()
         {
             if (FilePath == null) { return; }
-            var lines = values.Select(kv => (kv.Value is string ? "s" : kv.Value is int ? "i" : "f") + "\t" + Uri.EscapeDataString(kv.Key) + "\t"
-                + Uri.EscapeDataString(string.Format(CultureInfo.InvariantCulture, kv.Value is float ? "{0:R}" : "{0}", kv.Value)));
-            File.WriteAllLines(FilePath, lines);
+            File.WriteAllLines(FilePath, values.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value)));
         }
 
         /// <summary>Host API: replaces the values with those saved in FilePath, when that file exists.</summary>
@@ -397,12 +395,7 @@ namespace UnityEngine
             foreach (var line in File.ReadAllLines(FilePath))
             {
                 var parts = line.Split('\t');
-                if (parts.Length != 3) { continue; }
-                string key = Uri.UnescapeDataString(parts[1]);
-                string text = Uri.UnescapeDataString(parts[2]);
-                if (parts[0] == "s") { values[key] = text; }
-                else if (parts[0] == "i") { values[key] = int.Parse(text, CultureInfo.InvariantCulture); }
-                else { values[key] = float.Parse(text, CultureInfo.InvariantCulture); }
+                values[Uri.UnescapeDataString(parts[0])] = Uri.UnescapeDataString(parts[1]);
             }
         }
     }

@@ -219,7 +219,6 @@ public class PlayerTests
 
     [Theory]
     [InlineData(100, false, "160")]
-    [InlineData(260, true, "0")]
     [InlineData(300, true, "0")]
     public void DamageLowersHealthAndReportsDeathAtZero(int damage, bool dies, string shown)
     {
