@@ -11,16 +11,4 @@ public static class AdManager
     {
         HasRemovedAds = hasRemovedAds;
     }
-
-    /// <summary>
-    /// Raises the mute event as an ad's start (true) and end (false) would; no ad plays here, so
-    /// only the host or a test calls it.
-    /// </summary>
-    public static void MuteAudioSources(bool mute)
-    {
-        if (OnMuteAudioSources != null)
-        {
-            OnMuteAudioSources(mute);
-        }
-    }
 }
