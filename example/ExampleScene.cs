@@ -73,9 +73,7 @@ public class ExampleScene
 
     static AudioClip Clip(string name, float seconds = 1f)
     {
-        var clip = AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
-        clip.name = name;
-        return clip;
+        return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
     }
 
     static AudioSource Music(Transform parent, string name)

@@ -73,7 +73,8 @@ public class GameUI : MonoBehaviour
 
     public void Init(float strength, float attack, float stamina, Transform[] portPoints, int spawnIndex)
     {
-        health = strength;
+        // Whole points, as the player's own health is kept, so both reach zero together.
+        health = (int)strength;
         ShowHealth();
         attackText.text = ((int)attack).ToString();
         staminaText.text = ((int)stamina).ToString();

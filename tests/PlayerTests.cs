@@ -218,11 +218,12 @@ public class PlayerTests
     }
 
     [Theory]
-    [InlineData(100, false, "160")]
-    [InlineData(300, true, "0")]
-    public void DamageLowersHealthAndReportsDeathAtZero(int damage, bool dies, string shown)
+    [InlineData(0, 100, false, "160")]
+    [InlineData(0, 300, true, "0")]
+    [InlineData(33, 345, true, "0")]
+    public void DamageLowersHealthAndReportsDeathAtZero(int upgrade, int damage, bool dies, string shown)
     {
-        var s = T.Started();
+        var s = T.Started("Upgrade0", upgrade);
         var p = s.Player;
         Assert.Equal(dies, p.ApplyDamage(damage, none));
         Assert.Equal(shown, s.game.gameUI.healthText.text);
