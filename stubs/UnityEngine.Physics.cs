@@ -79,9 +79,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1f;
-        public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
         public RigidbodyConstraints constraints;
         internal Vector3 pendingVelocityChange;
 
@@ -225,10 +223,8 @@ namespace UnityEngine
             var colliders = Colliders();
             foreach (var body in Host.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
             {
-                if (body.isKinematic) { body.pendingVelocityChange = Vector3.zero; continue; }
                 Vector3 v = body.velocity + body.pendingVelocityChange + (body.useGravity ? gravity * dt : Vector3.zero);
                 body.pendingVelocityChange = Vector3.zero;
-                v *= Mathf.Clamp01(1f - body.drag * dt);
                 if ((body.constraints & RigidbodyConstraints.FreezePositionX) != 0) { v.x = 0f; }
                 if ((body.constraints & RigidbodyConstraints.FreezePositionY) != 0) { v.y = 0f; }
                 if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) { v.z = 0f; }
