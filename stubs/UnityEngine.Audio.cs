@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine audio: clips and sources that keep their playing state; nothing is heard.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
+    public enum AudioRolloffMode { Linear = 1 }
 
     public class AudioClip : Object
     {
@@ -45,7 +45,7 @@ namespace UnityEngine
             oneShotEnd = -1f;
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        public void PlayOneShot(AudioClip clip)
         {
             LastOneShot = clip;
             oneShotEnd = Mathf.Max(oneShotEnd, Time.time + clip.length);

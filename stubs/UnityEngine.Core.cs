@@ -90,7 +90,7 @@ namespace UnityEngine
 
         public Transform transform { get; internal set; }
 
-        public GameObject(string name = "New Game Object") : this(name, true) { }
+        public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool register)
         {
@@ -192,8 +192,8 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public string tag { get { return gameObject.tag; } }
+        public override string name { get { return gameObject.name; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
@@ -263,7 +263,7 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
@@ -272,7 +272,7 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public void SetParent(Transform p, bool worldPositionStays = true)
+        public void SetParent(Transform p)
         {
             Vector3 pos = position;
             Quaternion rot = rotation;
@@ -280,13 +280,10 @@ namespace UnityEngine
             if (parentTransform != null) { parentTransform.children.Remove(this); }
             parentTransform = p;
             if (p != null) { p.children.Add(this); }
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-                localScale = new Vector3(SafeDiv(scale.x, ps.x), SafeDiv(scale.y, ps.y), SafeDiv(scale.z, ps.z));
-            }
+            position = pos;
+            rotation = rot;
+            Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+            localScale = new Vector3(SafeDiv(scale.x, ps.x), SafeDiv(scale.y, ps.y), SafeDiv(scale.z, ps.z));
             Host.RefreshTree(gameObject);
         }
 
@@ -341,25 +338,9 @@ namespace UnityEngine
         /// <summary>Host API: names an asset that Load returns for that path.</summary>
         public static void Register(string path, Object asset) { assets[path] = asset; }
 
-        /// <summary>A path nothing was registered under gets a blank asset: a prefab GameObject holding the asked component.</summary>
         public static Object Load(string path, Type systemTypeInstance)
         {
-            Object asset;
-            if (!assets.TryGetValue(path, out asset))
-            {
-                if (typeof(Component).IsAssignableFrom(systemTypeInstance) || systemTypeInstance == typeof(GameObject))
-                {
-                    var go = new GameObject(path);
-                    Host.MakePrefab(go);
-                    asset = go;
-                }
-                else
-                {
-                    asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
-                    asset.name = path;
-                }
-                assets[path] = asset;
-            }
+            Object asset = assets[path];
             var prefab = asset as GameObject;
             if (prefab != null && typeof(Component).IsAssignableFrom(systemTypeInstance))
             {

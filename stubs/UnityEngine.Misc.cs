@@ -29,6 +29,5 @@ namespace UnityEngine.SocialPlatforms
     /// <summary>Placeholder: the game imports this namespace and uses nothing from it.</summary>
     public enum TimeScope
     {
-        AllTime
     }
 }
