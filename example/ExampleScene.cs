@@ -386,9 +386,16 @@ public class ExampleScene
             return "";
         }
         Func<int, float> number = i => float.Parse(words[i], CultureInfo.InvariantCulture);
+        float parsed;
+        Func<int, bool> isNumber = i => i < words.Length && float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out parsed);
+        var unknown = "(unknown: " + line + ")";
         switch (words[0])
         {
             case "tap":
+                if (words.Length < 2)
+                {
+                    return unknown;
+                }
                 var popup = UnityEngine.Object.FindObjectOfType<Popup>();
                 var button = words[1] == "Popup" && popup ? popup.button : buttons.ContainsKey(words[1]) ? buttons[words[1]] : null;
                 if (button == null || !button.Click())
@@ -397,6 +404,14 @@ public class ExampleScene
                 }
                 break;
             case "slide":
+                if (!isNumber(2))
+                {
+                    return unknown;
+                }
+                if (!sliders.ContainsKey(words[1]))
+                {
+                    return "(" + words[1] + " is not on the screen)";
+                }
                 sliders[words[1]].value = number(2);
                 break;
             case "press":
@@ -405,6 +420,10 @@ public class ExampleScene
                 if (!joystick.gameObject.activeInHierarchy)
                 {
                     return "(the joystick is not on the screen)";
+                }
+                if (words.Length > 1 && !(isNumber(1) && isNumber(2)))
+                {
+                    return unknown;
                 }
                 var data = new PointerEventData();
                 var axis = words.Length > 2 ? new Vector2(number(1), number(2)) : Vector2.zero;
@@ -418,10 +437,14 @@ public class ExampleScene
                 Host.SendApplicationPause(words[0] == "pause");
                 break;
             case "wait":
+                if (!isNumber(1))
+                {
+                    return unknown;
+                }
                 Host.Run(number(1));
                 return "";
             default:
-                return "(unknown: " + line + ")";
+                return unknown;
         }
         Host.Frame();
         return "";
@@ -466,6 +489,14 @@ public class ExampleScene
         lines.Add(string.Format("world: enemies {0} | {1} | fire {2} | {3}{4} | shelter {5} | weapon {6}{7}", string.Join(" ", enemies), string.Join(" ", items),
             fire.fireObj.activeSelf ? "lit" : "out", log.name, Position(log.transform), game.shelters[0].group.activeSelf ? "open" : "closed",
             weapon && weapon.activeSelf ? "shown" : "-", Host.Errors.Count > 0 ? " | ERRORS: " + string.Join("; ", Host.Errors.Select(e => e.ToString())) : ""));
+        if (game.menuUIObj.activeInHierarchy)
+        {
+            lines.Add("menu: points " + game.getPointsUI.pointsText.text);
+        }
+        if (game.gameUI.gameObject.activeInHierarchy)
+        {
+            lines.Add(string.Format("game screen: attack {0} stamina {1} | quest \"{2}\"", game.gameUI.attackText.text, game.gameUI.staminaText.text, game.questController.questText.text));
+        }
         var shown = UnityEngine.Object.FindObjectOfType<Popup>();
         if (shown)
         {
