@@ -340,13 +340,7 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            Object asset = assets[path];
-            var prefab = asset as GameObject;
-            if (prefab != null && typeof(Component).IsAssignableFrom(systemTypeInstance))
-            {
-                return prefab.GetComponent(systemTypeInstance) ?? prefab.AddComponent(systemTypeInstance);
-            }
-            return asset;
+            return assets[path];
         }
     }
 
