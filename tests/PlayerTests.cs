@@ -213,7 +213,10 @@ public class PlayerTests
         Assert.True(T.Plays(p, "WolfDrink"));
         s.Do("wait 2.1");
         Assert.False(T.Plays(p, "WolfDrink"));
+        s.Do("tap Drink");
+        s.Do("wait 0.5");
         s.Do("press 0 0.2");
+        Assert.False(T.Plays(p, "WolfDrink"));
         Assert.True(T.Plays(p, "WolfSwim"));
     }
 
@@ -347,6 +350,33 @@ public class PlayerTests
             s.Do(action);
         }
         Assert.Equal(plays, T.Plays(p, clip));
+    }
+
+    [Fact]
+    public void ACharacterWithFewerClipsPlaysThemAfterOneWithMore()
+    {
+        var s = T.Scene("Initialised", 1, "CurrentCharacter", 1);
+        var eagle = s.game.characters[1].GetComponent<PlayerModelDetails>();
+        eagle.attackClips = new[] { eagle.attackClips[0], eagle.attackClips[1], eagle.attackClips[0] };
+        eagle.jumpClips = new[] { eagle.jumpClips[0], eagle.jumpClips[0] };
+        eagle.deathClips = new[] { eagle.deathClips[0], eagle.deathClips[0] };
+        s.Do("tap Start");
+        s.Do("wait 1.1");
+        s.Do("tap Attack");
+        s.Do("wait 0.7");
+        s.Do("tap Attack");
+        s.Do("wait 0.7");
+        s.Do("tap Jump");
+        s.Player.ApplyDamage(260, none);
+        s = T.Started();
+        var p = s.Player;
+        s.Do("tap Attack");
+        Assert.True(T.Plays(p, "WolfAttack1"));
+        s.Do("wait 0.7");
+        s.Do("tap Jump");
+        Assert.True(T.Plays(p, "WolfJump"));
+        p.ApplyDamage(260, none);
+        Assert.True(T.Plays(p, "WolfDeath"));
     }
 
     [Fact]

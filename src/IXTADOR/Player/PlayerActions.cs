@@ -703,8 +703,10 @@ namespace IXTADOR.Player {
                 // Fast run doubles only forward input, so turning speed is unchanged.
                 float multiplier = isFastRun ? 2 : 1;
                 movingVec.y *= multiplier;
-                if (myState == PlayerState.kDrinking) {
+                // The flag marks drinking, as its eating state drops to idle in Update.
+                if (isDrinking) {
                     SetDrink(false);
+                    EndDrink();
                 } else if (myState == PlayerState.kEating) {
                     EndEat();
                 }

@@ -23,8 +23,8 @@ namespace IXTADOR.Player {
 		private AudioClip footStepClip;
 		private AudioClip footStepBeforeClip;
 		private AudioClip invincibilityClip;
-		private static int deathClipIndex;
-		private static int jumpClipIndex;
+		private int deathClipIndex;
+		private int jumpClipIndex;
 		private int randomSoundIndex;
 		private bool isFirst = true;
 
@@ -103,10 +103,9 @@ namespace IXTADOR.Player {
 		}
 
 		/// <summary>
-		/// The static indices are shared by every instance, so the rotation continues across
-		/// characters.
+		/// Each instance keeps its own indices, as each character has its own number of clips.
 		/// </summary>
-		private static int attackClipIndex = 0;
+		private int attackClipIndex = 0;
 
 		public void Init(float volume) {
 
@@ -284,6 +283,7 @@ namespace IXTADOR.Player {
 		/// </summary>
 		public void CheckRideSound(AudioClip clip, float interval) {
 			if (clip != null) {
+				CheckRideSound(null, interval);
 				rideSource = GetAudioSource(clip);
 				InvokeRepeating("PlayRideSound", 0.1f, interval);
 			}
