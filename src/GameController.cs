@@ -134,11 +134,11 @@ public class GameController : MonoBehaviour
     {
         // An out-of-range tattoo index falls back to 0. The character index is not range-checked.
         if (tatooIndex >= characterEditor.tatoos.Length) tatooIndex = 0;
-        var tatooTexure = characterEditor.tatoos[tatooIndex].tatooTexture;
+        var tatooTexture = characterEditor.tatoos[tatooIndex].tatooTexture;
         var tatooOffset = characterEditor.characters[characterIndex].tatooOffset;
         bool hasWeaponUnlocked = MyDataController.IsWeaponUnlocked();
         playerObj.GetComponent<PlayerInitializor>().SetupPlayer(
-            characters[characterIndex], tatooTexure, characterEditor.tatooMat,
+            characters[characterIndex], tatooTexture, characterEditor.tatooMat,
             tatooOffset, attack, health, hasWeaponUnlocked);
     }
 
@@ -162,10 +162,10 @@ public class GameController : MonoBehaviour
         {
             if (MyDataController.IsTamedAnimalRidingUnlocked(i + 1))
             {
-                TamedAnimal taminigAnimal = Instantiate(tamedAnimalPrefabs[i]);
-                taminigAnimal.transform.localScale = tamedAnimalPrefabs[i].transform.localScale;
-                taminigAnimal.transform.localEulerAngles = tamedAnimalPrefabs[i].transform.localEulerAngles;
-                taminigAnimal.transform.position = shelters[0].standingPointsTransforms[i].position;
+                TamedAnimal tamedAnimal = Instantiate(tamedAnimalPrefabs[i]);
+                tamedAnimal.transform.localScale = tamedAnimalPrefabs[i].transform.localScale;
+                tamedAnimal.transform.localEulerAngles = tamedAnimalPrefabs[i].transform.localEulerAngles;
+                tamedAnimal.transform.position = shelters[0].standingPointsTransforms[i].position;
             }
         }
     }
@@ -219,24 +219,24 @@ public class GameController : MonoBehaviour
         // Stat = base × (1 + upgrade value). For example, an upgrade value of 0.5 gives 260 × 1.5
         // = 390. Stamina (10) and attack (55) follow the same pattern.
         float baseStrength = 260f;
-        float upgradeMultipler = (1 + MyDataController.GetUpgradeValue(UpgradeType.kStrength));
-        float strength = baseStrength * upgradeMultipler;
+        float upgradeMultiplier = (1 + MyDataController.GetUpgradeValue(UpgradeType.kStrength));
+        float strength = baseStrength * upgradeMultiplier;
         return strength;
     }
 
     public float GetMyStamina()
     {
         float baseStamina = 10f;
-        float upgradeMultipler = (1 + MyDataController.GetUpgradeValue(UpgradeType.kStamina));
-        float stamina = baseStamina * upgradeMultipler;
+        float upgradeMultiplier = (1 + MyDataController.GetUpgradeValue(UpgradeType.kStamina));
+        float stamina = baseStamina * upgradeMultiplier;
         return stamina;
     }
 
     public float GetMyAttack()
     {
         float baseAttack = 55f;
-        float upgradeMutlipler = (1 + MyDataController.GetUpgradeValue(UpgradeType.kAttack));
-        float attack = baseAttack * upgradeMutlipler;
+        float upgradeMultiplier = (1 + MyDataController.GetUpgradeValue(UpgradeType.kAttack));
+        float attack = baseAttack * upgradeMultiplier;
         return attack;
     }
 

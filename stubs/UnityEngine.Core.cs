@@ -168,7 +168,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (GetComponent(req.m_Type0) == null) { AddComponent(req.m_Type0); }
+                if (GetComponent(req.requiredComponent) == null) { AddComponent(req.requiredComponent); }
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;

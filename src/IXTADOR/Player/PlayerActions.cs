@@ -815,16 +815,16 @@ namespace IXTADOR.Player {
 
         public void Jump() {
             if (myState != PlayerState.kDie) {
-                bool override_cond = false;
+                bool hasGroundBelow = false;
                 CheckToStopMovingSounds();
                 // Running may jump only with ground or water directly below. Idle and walking jump
                 // without this check.
                 if (Physics.Raycast(new Ray(myCollider.bounds.center, Vector3.down), out RaycastHit hit, myCollider.bounds.extents.y * 2f, terrainLayer)) {
                     if (hit.transform.CompareTag("Terrain") || hit.transform.CompareTag("Water")) {
-                        override_cond = true;
+                        hasGroundBelow = true;
                     }
                 }
-                if (myState == PlayerState.kIdle || myState == PlayerState.kWalk || (myState == PlayerState.kRun && override_cond)) {
+                if (myState == PlayerState.kIdle || myState == PlayerState.kWalk || (myState == PlayerState.kRun && hasGroundBelow)) {
                     movingVec = Vector2.zero;
                     // Impulse of 200 is independent of mass. Landing is detected in
                     // OnCollisionEnter, which returns to idle.
