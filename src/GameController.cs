@@ -303,7 +303,7 @@ public class GameController : MonoBehaviour
         // The chosen spawn index is also passed on to the game UI.
         int randomInt = UnityEngine.Random.Range(0, playerSpawnPoints.Length);
         var position = playerSpawnPoints[randomInt].position;
-        GameObject playerObj = (GameObject) Instantiate(playerPrefab, position, playerPrefab.transform.rotation);
+        GameObject playerObj = Instantiate(playerPrefab, position, playerPrefab.transform.rotation);
         int characterIndex = MyDataController.GetMyCurrentCharacter();
         int tatooIndex = MyDataController.GetMyCurrentTatoo(characterIndex);
         string playerName = MyDataController.GetMyName();

@@ -106,22 +106,16 @@ public static class KTPlayerPrefs
 	/// </summary>
 	private static string GetKey(string key)
 	{
-		string keyn = String.Empty;
-		keyn = String.Empty + key.GetHashCode () + key;
-		return keyn;
+		return key.GetHashCode () + key;
 	}
 	
 	private static string GetValue(int val)
 	{
-		string value = String.Empty;
-		value = String.Empty + string.Empty + val.GetHashCode () + "$" + val;
-		return value;
+		return val.GetHashCode () + "$" + val;
 	}
 
 	private static string GetLongValue(long val)
 	{
-		string value = String.Empty;
-		value = String.Empty + string.Empty + val.GetHashCode() + "$" + val;
-		return value;
+		return val.GetHashCode() + "$" + val;
 	}
 }

@@ -200,8 +200,7 @@ public class PlayerController : MonoBehaviour
 	{
 		if (OnApplyDamage != null)
 		{
-			var didDie = OnApplyDamage(damage, attackingPlayerId);
-			return didDie;
+			return OnApplyDamage(damage, attackingPlayerId);
 		}
 
 		return false;

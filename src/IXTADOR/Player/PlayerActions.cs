@@ -137,10 +137,9 @@ namespace IXTADOR.Player {
                     myTransform.Rotate(0f, movingVec.x * Time.deltaTime * 2f, 0f);
                 }
                 if (myState == PlayerState.kRun && isHighFlying) {
-                    float targY = highFlyingYPos;
                     // Eases toward the high-fly height at a rate scaled by deltaTime, so it
                     // approaches the target without snapping.
-                    myTransform.localPosition = Vector3.Lerp(myTransform.localPosition, new Vector3(myTransform.localPosition.x, targY, myTransform.localPosition.z), Time.deltaTime);
+                    myTransform.localPosition = Vector3.Lerp(myTransform.localPosition, new Vector3(myTransform.localPosition.x, highFlyingYPos, myTransform.localPosition.z), Time.deltaTime);
                 }
             }
             if (isControllable) {

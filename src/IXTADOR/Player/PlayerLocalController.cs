@@ -169,8 +169,7 @@ namespace IXTADOR.Player
 			if (collision.gameObject.CompareTag(mateTag))
 			{
 				var mate = collision.gameObject.GetComponent<Mate>();
-				bool isTrue = mate.MateFound(transform);
-				if (isTrue)
+				if (mate.MateFound(transform))
 				{
 					mate.Activate(transform);
 				}

@@ -48,12 +48,9 @@ namespace IXTADOR.Player
 		public AudioClip footStepClip;
 		public AudioClip footStepBeforeClip;
 		public AudioClip runningClip;
-		public AudioClip flyingClip;
 		public AudioClip swimmingClip;
 		public AudioClip eatingClip;
 		public AudioClip drinkingClip;
-		public AudioClip pickUpClip;
-		public AudioClip dropClip;
 		public AudioClip animalRideClip;
 		public AudioClip[] attackClips;
 		public AudioClip[] deathClips;

@@ -124,12 +124,9 @@ namespace IXTADOR.Player {
 			jumpClips = playerModelDetails.jumpClips;
 			invincibilityClip = playerActionDetails.invinciblityClip;
 
-			var flyingClip = playerModelDetails.flyingClip;
 			var swimmingClip = playerModelDetails.swimmingClip;
 			var eatingClip = playerModelDetails.eatingClip;
 			var drinkingClip = playerModelDetails.drinkingClip;
-			var pickUpClip = playerModelDetails.pickUpClip;
-			var dropClip = playerModelDetails.dropClip;
 			runningVolume = playerActionDetails.runningSourceVolume;
 
 			// Needs at least one attack clip and one starting clip. The clip set here is only a
